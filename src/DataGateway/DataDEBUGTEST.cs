@@ -1432,6 +1432,28 @@ namespace TotalControlLite.DataGateway
         }
 
         /// <summary>
+        /// Accepts every uploaded offline sale, recording each under the next transaction ID.
+        /// </summary>
+        public AddOfflinePOSTransactionsResult AddOfflinePOSTransactions(string AuthToken, int SchoolID, OfflineTransactionItem[] Transaction, string OperatorID = "", string LocationID = "", string POSUniqueID = "")
+        {
+            foreach (var offline in Transaction)
+            {
+                _rollingtransactionID++;
+
+                DebugTransaction d = new DebugTransaction();
+                d.TransactionID = _rollingtransactionID;
+                d.SchoolID = SchoolID;
+                d.TransactionType = offline.TransactionType;
+                _debugTransactions.Add(d);
+            }
+
+            AddOfflinePOSTransactionsResult result = new AddOfflinePOSTransactionsResult();
+            result.Status = 1;
+            result.StatusMsg = string.Empty;
+            return result;
+        }
+
+        /// <summary>
         /// Public mutable fields. AddPOSTransaction and RefundLastPOSTransaction change Balance in
         /// place on the instances held in _StudentCards.
         /// </summary>

@@ -3,7 +3,6 @@ using System;
 using System.Threading.Tasks;
 using CookComputing.XmlRpc;
 using TotalControlLite.Interfaces;
-using TotalControlLite.Data;
 using TotalControlLite.Model;
 using TotalControlLite.Message;
 

@@ -4,7 +4,6 @@ using System.Net;
 using CookComputing.XmlRpc;
 
 using TotalControlLite.Interfaces;
-using TotalControlLite.Data;
 using TotalControlLite.Model;
 
 

@@ -6,7 +6,7 @@ namespace TotalControlLite.ViewModel
     /// Retry progress for the processing screen; each name passed to OnPropertyChanged must match
     /// its property or bindings won't refresh.
     /// </summary>
-    public class ProcessingViewModel : ObservableObject
+    public class ProcessingViewModel : Model.ModelBase
     {
         private int _maxTries;
         private int _currentTry;

@@ -1,0 +1,9 @@
+namespace TotalControlLite.Message
+{
+    /// <summary>
+    /// Asks App for a new login window. It carries nothing.
+    /// </summary>
+    public class ShowLoginScreenMessage
+    {
+    }
+}
