@@ -106,12 +106,7 @@ namespace CanteenService
             {
                 return XmlRpcSerializer.BuildFault(-32601, "Unknown method " + call.Key);
             }
-            ParameterInfo[] parameters = method.GetParameters();
-            if (call.Value.Length != parameters.Length)
-            {
-                return XmlRpcSerializer.BuildFault(-32602, $"{call.Key} takes {parameters.Length} parameters, not {call.Value.Length}");
-            }
-            object[] a = parameters.Select((p, i) => XmlRpcSerializer.ReadValue(call.Value[i], p.ParameterType)).ToArray();
+            object[] a = method.GetParameters().Select((p, i) => XmlRpcSerializer.ReadValue(call.Value[i], p.ParameterType)).ToArray();
             lock (_service)
             {
                 return XmlRpcSerializer.BuildResponse(Invoke(call.Key, a));
