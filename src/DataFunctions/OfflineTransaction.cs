@@ -80,6 +80,10 @@ namespace TotalControlLite.DataFunctions
                         {
                             if (!DeleteProcessedOfflineTransactionBatch(transactionsForTransmit))
                             {
+                                // Accepted but still stored here, so a later run would send it again.
+                                result.Status = -1;
+                                result.StatusMsg = "Offline sales were uploaded but could not be deleted locally";
+                                return result;
                             }
                         }
                         else

@@ -183,17 +183,26 @@ namespace TotalControlLite.DataGateway
             // instead of one per row.
             SQLLiteDB.ExecuteNonQuery("BEGIN;");
 
-            foreach(Layer sl  in Layers)
+            try
             {
-                string sqlStatement = "INSERT INTO teaLayer (LayerName, LayerIndex) VALUES ($layerName, $layerID)";
+                foreach(Layer sl  in Layers)
+                {
+                    string sqlStatement = "INSERT INTO teaLayer (LayerName, LayerIndex) VALUES ($layerName, $layerID)";
 
-                // Insertion method.
-                List<SQLiteParameter> parameters = new List<SQLiteParameter>();
-                parameters.Add(new SQLiteParameter("$layerName", sl.LayerName));
-                parameters.Add(new SQLiteParameter("$layerID", sl.LayerID));
+                    // Insertion method.
+                    List<SQLiteParameter> parameters = new List<SQLiteParameter>();
+                    parameters.Add(new SQLiteParameter("$layerName", sl.LayerName));
+                    parameters.Add(new SQLiteParameter("$layerID", sl.LayerID));
 
-                int result = SQLLiteDB.ExecuteNonQuery(sqlStatement, parameters);
+                    int result = SQLLiteDB.ExecuteNonQuery(sqlStatement, parameters);
 
+                }
+            }
+            catch
+            {
+                // Leaves no transaction open for the next BEGIN.
+                SQLLiteDB.ExecuteNonQuery("ROLLBACK;");
+                throw;
             }
             SQLLiteDB.ExecuteNonQuery("COMMIT;");
 
@@ -201,9 +210,10 @@ namespace TotalControlLite.DataGateway
         }
 
         /// <summary>
-        /// Errors are not passed on. The name of the item being inserted is shown and the method
-        /// returns normally, so callers carry on with whatever the table now holds. If the failure
-        /// comes before the first item, the name of the blank Menu created here is what gets shown.
+        /// Errors are not passed on. An open insert batch is rolled back, the name of the item being
+        /// inserted is shown and the method returns normally, so callers carry on with whatever the
+        /// table now holds. If the failure comes before the first item, the name of the blank Menu
+        /// created here is what gets shown.
         /// </summary>
         public void InsertMenu(List<Menu> MenuItems, bool TruncateTable)
         {
@@ -243,6 +253,7 @@ namespace TotalControlLite.DataGateway
             }
             catch
             {
+                if (!SQLLiteDB.SqlConnection.AutoCommit) { SQLLiteDB.ExecuteNonQuery("ROLLBACK;"); }
                 MessageBox.Show(erroritem.StockItemName);
             }
         }
@@ -421,7 +432,7 @@ namespace TotalControlLite.DataGateway
                     //Insert the header record.
 
                     sqlStatement = string.Format("INSERT INTO teaOfflineTransaction (TransactionDate, SchoolID, TransactionType) " +
-                        "VALUES ('{0}',{1},{2}); SELECT last_insert_rowid();",DateTime.Now, schoolID, transactionType);
+                        "VALUES ('{0}',{1},{2}); SELECT last_insert_rowid();",transactionDate, schoolID, transactionType);
 
                     //Execute the insert... We need the TransactionID from the header to insert into the detail records.
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using TotalControlLite.DataGateway;
 using TotalControlLite.Model;
+using TotalControlLite.SQLite;
 using Xunit;
 
 namespace TotalControlLite.Tests
@@ -37,6 +38,18 @@ namespace TotalControlLite.Tests
             Assert.Equal("Wraps", rows[0]["LayerName"]);
             Assert.Equal(3, Convert.ToInt32(rows[1]["LayerIndex"]));
             Assert.True(_local.DoesLocalDataHaveMenu());
+        }
+
+        [Fact]
+        public void FailedLayerInsertIsRolledBackAndTheNextOneWorks()
+        {
+            SQLLiteDB.ExecuteNonQuery("CREATE TRIGGER NamedLayers BEFORE INSERT ON teaLayer WHEN NEW.LayerName IS NULL BEGIN SELECT RAISE(ABORT, 'no name'); END");
+
+            Assert.ThrowsAny<Exception>(() => _local.InsertLayers(new List<Layer> { new Layer { LayerID = 1, LayerName = "Favourites" }, new Layer { LayerID = 2 } }, true));
+            Assert.Equal(0, _local.SelectLayers().Rows.Count);
+
+            _local.InsertLayers(new List<Layer> { new Layer { LayerID = 3, LayerName = "Drinks" } }, true);
+            Assert.Equal(1, _local.SelectLayers().Rows.Count);
         }
 
         [Fact]

@@ -4,6 +4,7 @@ using TotalControlLite.DataFunctions;
 using TotalControlLite.DataGateway;
 using TotalControlLite.Interfaces;
 using TotalControlLite.Model;
+using TotalControlLite.SQLite;
 using Xunit;
 
 namespace TotalControlLite.Tests
@@ -46,6 +47,18 @@ namespace TotalControlLite.Tests
             Assert.Equal(-3, result.Status);
             Assert.Equal(new[] { 50, 50 }, service.Batches);
             Assert.Equal(70, _local.GetOfflineTransactions(1).Count);
+        }
+
+        [Fact]
+        public void AcceptedBatchThatCannotBeDeletedLocallyIsReported()
+        {
+            SQLLiteDB.ExecuteNonQuery("CREATE TRIGGER KeepSales BEFORE DELETE ON teaOfflineTransaction BEGIN SELECT RAISE(ABORT, 'kept'); END");
+            var service = new UploadService();
+
+            var result = Send(service);
+
+            Assert.Equal(-1, result.Status);
+            Assert.Equal(new[] { 50 }, service.Batches);
         }
 
         private AddOfflinePOSTransactionsResult Send(IRemoteData service)
