@@ -10,8 +10,8 @@ namespace TotalControlLite.DataGateway
 {
 	/// <summary>
 	/// Wraps one IRemoteData connector and adds retries to the login, menu, student, sale and
-	/// refund calls. A Status of -2 from the connector, or a thrown exception, counts as a
-	/// retryable failure. Any other status goes straight back to the caller.
+	/// refund calls. A Status of -2 from the connector, or a thrown exception other than a sale's,
+	/// counts as a retryable failure. Any other status goes straight back to the caller.
 	/// </summary>
 	public class DataFactory : IRemoteData
 	{
@@ -30,7 +30,7 @@ namespace TotalControlLite.DataGateway
 		private IRemoteData RemoteCallObject { get; set; }
 
 		/// <summary>
-		/// Each retry loop runs while f &lt; MaxTries - 1, so with 5 a call is attempted at most 4
+		/// Each retry loop runs while f &lt; MaxTries, so with 5 a call is attempted at most 5
 		/// times.
 		/// </summary>
 		private int MaxTries = 5;
@@ -85,14 +85,14 @@ namespace TotalControlLite.DataGateway
 			{
 				// f is passed as RetryCount, and only f > 0 adds the one-second pause, so the
 				// first attempt starts at once.
-				for (Int32 f = 0; f < (MaxTries - 1); f++)
+				for (Int32 f = 0; f < MaxTries; f++)
 				{
 					try
 					{
 						Task<POSLoginResult> t1 = POSLoginAsync(Username, Password, UserPinNumber, f);
 						// Result blocks this thread. An exception from the connector arrives
-						// wrapped in AggregateException, so the catch below records that wrapper's
-						// message.
+						// wrapped in AggregateException, so the catch below records the message
+						// of the exception inside it.
 						var results = t1.Result;
 
 						switch (results.Status)
@@ -134,7 +134,7 @@ namespace TotalControlLite.DataGateway
 							processingMessageClosed = false;
 
 						}
-						Message = ex.Message.ToString();
+						Message = ex.GetBaseException().Message;
 					}
 				}
 				// Reached only after every attempt failed. The first failure always opened the
@@ -201,7 +201,7 @@ namespace TotalControlLite.DataGateway
 			}
 			else
 			{
-				for (Int32 f = 0; f < (MaxTries - 1); f++)
+				for (Int32 f = 0; f < MaxTries; f++)
 				{
 					try
 					{
@@ -300,7 +300,7 @@ namespace TotalControlLite.DataGateway
 			}
 			else
 			{
-				for (Int32 f = 0; f < (MaxTries - 1); f++)
+				for (Int32 f = 0; f < MaxTries; f++)
 				{
 					try
 					{
@@ -411,7 +411,7 @@ namespace TotalControlLite.DataGateway
 			else
 			{
 
-				for (Int32 f = 0; f < (MaxTries - 1); f++)
+				for (Int32 f = 0; f < MaxTries; f++)
 				{
 					try
 					{
@@ -452,7 +452,7 @@ namespace TotalControlLite.DataGateway
 						// Thrown failures are counted and retried, but they do not open the
 						// processing window.
 						currentTry++;
-						Message = ex.Message.ToString();
+						Message = ex.GetBaseException().Message;
 						continue;
 					}
 				}
@@ -482,8 +482,8 @@ namespace TotalControlLite.DataGateway
 
 		#region "Add Transaction"
 		/// <summary>
-		/// Retries a sale on Status -2 or an exception. The same arguments, including amounts and
-		/// stock items, are sent again on each attempt.
+		/// Retries a sale on Status -2. The same arguments, including amounts and stock items, are
+		/// sent again on each attempt.
 		/// </summary>
 		public AddPOSTransactionResult AddPOSTransaction(String AuthToken, Int32 SchoolID, Int32 TransactionType, String StudentCardNo, Double CashAmount, Double CardAmount, OutputStockItem[] StockItems, String OperatorID = "", String LocationID = "", String POSUniqueID = "")
 		{
@@ -501,7 +501,7 @@ namespace TotalControlLite.DataGateway
 			}
             else
             {
-                for (Int32 f = 0; f < (MaxTries - 1); f++)
+                for (Int32 f = 0; f < MaxTries; f++)
                 {
                     try
                     {
@@ -550,8 +550,8 @@ namespace TotalControlLite.DataGateway
 		}
 
 		/// <summary>
-		/// Connector exceptions come back as Status -2, so they take the caller's -2 branch rather
-		/// than its catch.
+		/// Connector exceptions come back as Status -1 and are not retried: the service may already
+		/// have booked the sale before the answer was lost.
 		/// </summary>
 		private async Task<AddPOSTransactionResult> AddPosTransactionAsync(String AuthToken, Int32 SchoolID, Int32 TransactionType, String StudentCardNo, Double CashAmount, Double CardAmount, OutputStockItem[] StockItems, int RetryCount, String OperatorID = "", String LocationID = "", String POSUniqueID = "")
 		{
@@ -566,7 +566,7 @@ namespace TotalControlLite.DataGateway
 			}
 			catch (Exception ex)
 			{
-                result.Status = -2;
+                result.Status = -1;
                 result.StatusMsg = ex.Message.ToString();
                 return result;
 			}
@@ -595,7 +595,7 @@ namespace TotalControlLite.DataGateway
 			}
 			else
 			{
-				for (Int32 f = 0; f < (MaxTries - 1); f++)
+				for (Int32 f = 0; f < MaxTries; f++)
 				{
 					try
 					{
@@ -631,7 +631,7 @@ namespace TotalControlLite.DataGateway
 					catch (Exception ex)
 					{
 						currentTry++;
-						Message = ex.Message;
+						Message = ex.GetBaseException().Message;
 					}
 				}
 

@@ -93,15 +93,16 @@ namespace TotalControlLite.DataGateway
 		}
 
 		/// <summary>
-		/// Sets no timeout, so it uses whatever the previous call left: 5 seconds unless a long
-		/// call threw.
+		/// Gets the same 20 seconds as GetPOSMenuItems.
 		/// </summary>
 		public GetPOSMenuItemsResultWithBarcode GetPOSMenuItemsWithBarcode(String AuthToken, Int32 SchoolID)
 		{
+			SetLongTimeout();
 			GetPOSMenuItemsResultWithBarcode results;
 			results = new GetPOSMenuItemsResultWithBarcode();
 
 			results = OOCProxy.GetPOSMenuItemsWithBarcode(AuthToken, SchoolID);
+			SetShortTimeout();
 
 			return results;
 
@@ -162,7 +163,8 @@ namespace TotalControlLite.DataGateway
             }
             catch (Exception ex)
             {
-                results.Status = -2;
+                // -1, not the retried -2: the service may have booked the sale already.
+                results.Status = -1;
                 results.StatusMsg = ex.Message.ToString();
             }
             return results;

@@ -1,6 +1,9 @@
+using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Threading;
 using GalaSoft.MvvmLight.Messaging;
 using TotalControlLite.DataGateway;
 using TotalControlLite.Message;
@@ -44,6 +47,49 @@ namespace TotalControlLite.Tests
             Assert.Equal(50.90, sale.StudentBalance);
             Assert.Equal(1, _remote.RefundLastPOSTransaction("TESTAUTHTOKEN", 1, sale.TransactionID).Status);
             Assert.Equal(53.40, _remote.GetStudentDetails("TESTAUTHTOKEN", 1, "2676578212").StudentBalance);
+        }
+
+        [Fact]
+        public void SaleWhoseAnswerIsLostIsNotSentAgain()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            int received = 0;
+            new Thread(() =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        // Reads the whole call, as a service that books the sale would, then
+                        // drops the connection without an answer.
+                        using (TcpClient client = listener.AcceptTcpClient())
+                        {
+                            var reader = new StreamReader(client.GetStream());
+                            string request = string.Empty;
+                            var buffer = new char[4096];
+                            int read;
+                            while (!request.Contains("</methodCall>") && (read = reader.Read(buffer, 0, buffer.Length)) > 0)
+                            {
+                                request += new string(buffer, 0, read);
+                            }
+                            Interlocked.Increment(ref received);
+                        }
+                    }
+                }
+                catch (Exception)
+                {
+                    // Stopped.
+                }
+            }) { IsBackground = true }.Start();
+            var settings = new Settings();
+            settings.SystemSettings.SystemAddress = $"http://127.0.0.1:{((IPEndPoint)listener.LocalEndpoint).Port}/";
+
+            var sale = new DataFactory(DataFactory.DataConnectorType.TCXMLRPC, settings).AddPOSTransaction("TESTAUTHTOKEN", 1, 0, string.Empty, 2.50, 0, new[] { new Interfaces.OutputStockItem { StockID = 1, Price = 2.50 } });
+            listener.Stop();
+
+            Assert.Equal(-1, sale.Status);
+            Assert.Equal(1, received);
         }
 
         [Fact]
