@@ -626,7 +626,7 @@ namespace TotalControlLite.DataGateway
             menuItem.StockID = 0;
             menuItem.StockName = string.Empty;
             menuItem.Price = 0.00;
-            menuItem.ButtonPosition = 3;
+            menuItem.ButtonPosition = 4;
             menuItem.RGBNumber = "#FF1EA418";
             menuItemList.Add(menuItem);
 
@@ -635,7 +635,7 @@ namespace TotalControlLite.DataGateway
             menuItem.StockID = 11;
             menuItem.StockName = "Chocolate Milk 300ml";
             menuItem.Price = 2.00;
-            menuItem.ButtonPosition = 1;
+            menuItem.ButtonPosition = 5;
             menuItem.RGBNumber = "#FF7C2100";
             menuItemList.Add(menuItem);
 
@@ -644,7 +644,7 @@ namespace TotalControlLite.DataGateway
             menuItem.StockID = 12;
             menuItem.StockName = "Strawberry Milk 300ml";
             menuItem.Price = 2.00;
-            menuItem.ButtonPosition = 2;
+            menuItem.ButtonPosition = 6;
             menuItem.RGBNumber = "#FFFF00DC";
             menuItemList.Add(menuItem);
 
@@ -653,7 +653,7 @@ namespace TotalControlLite.DataGateway
             menuItem.StockID = 13;
             menuItem.StockName = "Spearmint Milk 300ml";
             menuItem.Price = 2.00;
-            menuItem.ButtonPosition = 3;
+            menuItem.ButtonPosition = 7;
             menuItem.RGBNumber = "#FF58FF42";
             menuItemList.Add(menuItem);
 
@@ -662,7 +662,7 @@ namespace TotalControlLite.DataGateway
             menuItem.StockID = 0;
             menuItem.StockName = string.Empty;
             menuItem.Price = 0.00;
-            menuItem.ButtonPosition = 3;
+            menuItem.ButtonPosition = 8;
             menuItem.RGBNumber = "#FF1EA418";
             menuItemList.Add(menuItem);
 
@@ -694,7 +694,7 @@ namespace TotalControlLite.DataGateway
             menuItem.StockID = 15;
             menuItem.StockName = "Drumstick";
             menuItem.Price = 3.00;
-            menuItem.ButtonPosition = 1;
+            menuItem.ButtonPosition = 2;
             menuItem.RGBNumber = "#FF3884FF";
             menuItemList.Add(menuItem);
 
@@ -712,7 +712,7 @@ namespace TotalControlLite.DataGateway
             menuItem.StockID = 0;
             menuItem.StockName = string.Empty;
             menuItem.Price = 0.00;
-            menuItem.ButtonPosition = 3;
+            menuItem.ButtonPosition = 4;
             menuItem.RGBNumber = "#FF1EA418";
             menuItemList.Add(menuItem);
 
@@ -1104,7 +1104,7 @@ namespace TotalControlLite.DataGateway
             menuItem.StockID = 0;
             menuItem.StockName = string.Empty;
             menuItem.Price = 0.00;
-            menuItem.ButtonPosition = 3;
+            menuItem.ButtonPosition = 4;
             menuItem.RGBNumber = "#FF1EA418";
             menuItemList.Add(menuItem);
 
@@ -1113,7 +1113,7 @@ namespace TotalControlLite.DataGateway
             menuItem.StockID = 11;
             menuItem.StockName = "Chocolate Milk 300ml";
             menuItem.Price = 2.00;
-            menuItem.ButtonPosition = 1;
+            menuItem.ButtonPosition = 5;
             menuItem.RGBNumber = "#FF7C2100";
             menuItemList.Add(menuItem);
 
@@ -1122,7 +1122,7 @@ namespace TotalControlLite.DataGateway
             menuItem.StockID = 12;
             menuItem.StockName = "Strawberry Milk 300ml";
             menuItem.Price = 2.00;
-            menuItem.ButtonPosition = 2;
+            menuItem.ButtonPosition = 6;
             menuItem.RGBNumber = "#FFFF00DC";
             menuItemList.Add(menuItem);
 
@@ -1131,7 +1131,7 @@ namespace TotalControlLite.DataGateway
             menuItem.StockID = 13;
             menuItem.StockName = "Spearmint Milk 300ml";
             menuItem.Price = 2.00;
-            menuItem.ButtonPosition = 3;
+            menuItem.ButtonPosition = 7;
             menuItem.RGBNumber = "#FF58FF42";
             menuItemList.Add(menuItem);
 
@@ -1140,7 +1140,7 @@ namespace TotalControlLite.DataGateway
             menuItem.StockID = 0;
             menuItem.StockName = string.Empty;
             menuItem.Price = 0.00;
-            menuItem.ButtonPosition = 3;
+            menuItem.ButtonPosition = 8;
             menuItem.RGBNumber = "#FF1EA418";
             menuItemList.Add(menuItem);
 
@@ -1172,7 +1172,7 @@ namespace TotalControlLite.DataGateway
             menuItem.StockID = 15;
             menuItem.StockName = "Drumstick";
             menuItem.Price = 3.00;
-            menuItem.ButtonPosition = 1;
+            menuItem.ButtonPosition = 2;
             menuItem.RGBNumber = "#FF3884FF";
             menuItemList.Add(menuItem);
 
@@ -1190,7 +1190,7 @@ namespace TotalControlLite.DataGateway
             menuItem.StockID = 0;
             menuItem.StockName = string.Empty;
             menuItem.Price = 0.00;
-            menuItem.ButtonPosition = 3;
+            menuItem.ButtonPosition = 4;
             menuItem.RGBNumber = "#FF1EA418";
             menuItemList.Add(menuItem);
 
@@ -1477,6 +1477,7 @@ namespace TotalControlLite.DataGateway
             public Double CashAmount;
             public Double CardAmount;
             public OutputStockItem StockID;
+            public bool Refunded;
         }
 
         #region - REFUND LAST TRANSACTION
@@ -1486,11 +1487,14 @@ namespace TotalControlLite.DataGateway
             RefundLastPOSTransactionResult result = new RefundLastPOSTransactionResult();
 
             // Matches on TransactionID alone; AuthToken and SchoolID are not consulted. The card
-            // amount recorded for that transaction is added back to the card it named.
+            // amount recorded for that transaction is added back to the card it named, once.
             foreach (var transaction in _debugTransactions)
             {
-                if (transaction.TransactionID == TransactionID)
+                if (transaction.TransactionID == TransactionID && !transaction.Refunded)
                 {
+                    transaction.Refunded = true;
+                    result.Status = 1;
+                    result.StatusMsg = string.Empty;
                     foreach (var student in _StudentCards)
                     {
                         if (student.CardNumber == transaction.StudentCardNo)
@@ -1504,8 +1508,11 @@ namespace TotalControlLite.DataGateway
             }
 
 
-            result.Status = 1;
-            result.StatusMsg = string.Empty;
+            if (result.Status != 1)
+            {
+                result.Status = 2;
+                result.StatusMsg = "No transaction to refund for specified transaction ID";
+            }
             return result;
 
 
