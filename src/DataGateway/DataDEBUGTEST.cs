@@ -1499,8 +1499,6 @@ namespace TotalControlLite.DataGateway
                     {
                         if (student.CardNumber == transaction.StudentCardNo)
                         {
-                            result.Status = 1;
-                            result.StatusMsg = string.Empty;
                             student.Balance = student.Balance + transaction.CardAmount;
                         }
                     }

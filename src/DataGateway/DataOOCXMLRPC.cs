@@ -8,10 +8,10 @@ namespace TotalControlLite.DataGateway
 {
     /// <summary>
     /// Client for the online canteen service over XML-RPC. Every call except
-    /// AddOfflinePOSTransactions turns an exception into Status -2 (-1 for a sale, which is not to
-    /// be sent twice) with the exception message, so callers check Status instead of catching.
-    /// Each call sets the timeout it needs first, so a 20 s timeout left by an earlier call does
-    /// not carry over.
+    /// AddOfflinePOSTransactions turns an exception into Status -2 with the exception message, so
+    /// callers check Status instead of catching. Each call sets the timeout it needs first, so a 20
+    /// s timeout left by an earlier call does not carry over.
+    /// AddPOSTransaction gives Status -1 instead, as a sale is not to be sent twice.
     /// </summary>
     public class DataOOCXMLRPC : IRemoteData 
     {

@@ -185,18 +185,18 @@ namespace TotalControlLite.DataGateway
 
             try
             {
-                foreach(Layer sl  in Layers)
-                {
-                    string sqlStatement = "INSERT INTO teaLayer (LayerName, LayerIndex) VALUES ($layerName, $layerID)";
+            foreach(Layer sl  in Layers)
+            {
+                string sqlStatement = "INSERT INTO teaLayer (LayerName, LayerIndex) VALUES ($layerName, $layerID)";
 
-                    // Insertion method.
-                    List<SQLiteParameter> parameters = new List<SQLiteParameter>();
-                    parameters.Add(new SQLiteParameter("$layerName", sl.LayerName));
-                    parameters.Add(new SQLiteParameter("$layerID", sl.LayerID));
+                // Insertion method.
+                List<SQLiteParameter> parameters = new List<SQLiteParameter>();
+                parameters.Add(new SQLiteParameter("$layerName", sl.LayerName));
+                parameters.Add(new SQLiteParameter("$layerID", sl.LayerID));
 
-                    int result = SQLLiteDB.ExecuteNonQuery(sqlStatement, parameters);
+                int result = SQLLiteDB.ExecuteNonQuery(sqlStatement, parameters);
 
-                }
+            }
             }
             catch
             {
@@ -210,10 +210,10 @@ namespace TotalControlLite.DataGateway
         }
 
         /// <summary>
-        /// Errors are not passed on. An open insert batch is rolled back, the name of the item being
-        /// inserted is shown and the method returns normally, so callers carry on with whatever the
-        /// table now holds. If the failure comes before the first item, the name of the blank Menu
-        /// created here is what gets shown.
+        /// Errors are not passed on. The name of the item being inserted is shown and the method
+        /// returns normally, so callers carry on with whatever the table now holds. If the failure
+        /// comes before the first item, the name of the blank Menu created here is what gets shown.
+        /// An open insert batch is rolled back first.
         /// </summary>
         public void InsertMenu(List<Menu> MenuItems, bool TruncateTable)
         {
