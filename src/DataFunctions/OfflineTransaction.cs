@@ -54,9 +54,7 @@ namespace TotalControlLite.DataFunctions
             {
                 var result = new AddOfflinePOSTransactionsResult();
 
-                var transactions = new List<OfflineTransactionItem>();
-
-                transactions = LocalData.GetOfflineTransactions(ConfigData.SchoolID);
+                var transactions = LocalData.GetOfflineTransactions(ConfigData.SchoolID);
 
                 if (transactions.Count > 0)
                 {
@@ -67,8 +65,7 @@ namespace TotalControlLite.DataFunctions
                     // and the loop then ends.
                     while (skip < transactions.Count)
                     {
-                        var transactionsForTransmit = new List<OfflineTransactionItem>();
-                        transactionsForTransmit = transactions.Skip(skip).Take(maxpercall).ToList();
+                        var transactionsForTransmit = transactions.Skip(skip).Take(maxpercall).ToList();
 
                         skip += transactionsForTransmit.Count;
 

@@ -105,9 +105,7 @@ namespace TotalControlLite.DataGateway
         public ObservableCollection<Menu> GetLocalMenuData(int LayerID)
         {
 
-            List<Menu> tmpTodisplayList = new List<Menu>();
-            tmpTodisplayList.AddRange(MenuList.Where(item => item.StockLayerID == LayerID).ToList());
-            return new ObservableCollection<Menu>(tmpTodisplayList);
+            return new ObservableCollection<Menu>(MenuList.Where(item => item.StockLayerID == LayerID));
         }
 
         public ObservableCollection<Menu> ReturnFullMenuList()
@@ -130,10 +128,7 @@ namespace TotalControlLite.DataGateway
 
                 //Execute the query.
 
-                object result = (object)SQLLiteDB.ExecuteReturnIdentity(sqlStatement);
-
-                //Check count result.
-                int count = Convert.ToInt32(result);
+                int count = SQLLiteDB.ExecuteReturnIdentity(sqlStatement);
 
                 //Must be greater than 0
                 if (count >= 1)
@@ -194,7 +189,7 @@ namespace TotalControlLite.DataGateway
                 parameters.Add(new SQLiteParameter("$layerName", sl.LayerName));
                 parameters.Add(new SQLiteParameter("$layerID", sl.LayerID));
 
-                int result = SQLLiteDB.ExecuteNonQuery(sqlStatement, parameters);
+                SQLLiteDB.ExecuteNonQuery(sqlStatement, parameters);
 
             }
             }
@@ -242,7 +237,7 @@ namespace TotalControlLite.DataGateway
                     parameters.Add(new SQLiteParameter("$variablePrice", item.IsVariablePrice));
                     parameters.Add(new SQLiteParameter("$barcode", item.Barcode));
 
-                    int result = SQLLiteDB.ExecuteNonQuery(sqlStatement, parameters);
+                    SQLLiteDB.ExecuteNonQuery(sqlStatement, parameters);
 
                 }
 
@@ -282,7 +277,7 @@ namespace TotalControlLite.DataGateway
         /// </summary>
         public string CheckDatabaseVersion(int LayerID)
         {
-            DataTable revResult = new DataTable();
+            DataTable revResult;
 
             string dbRev;
 
@@ -306,7 +301,7 @@ namespace TotalControlLite.DataGateway
 
         public string GetLastMenuUpdateDateTime()
         {
-            DataTable revResult = new DataTable();
+            DataTable revResult;
 
             string lastMenuUpdateDate;
 
@@ -359,7 +354,7 @@ namespace TotalControlLite.DataGateway
 
         public int GetLastSchoolID()
         {
-            DataTable revResult = new DataTable();
+            DataTable revResult;
 
             int schoolID;
 
@@ -386,7 +381,7 @@ namespace TotalControlLite.DataGateway
 
         public string GetLastSchoolName()
         {
-            DataTable revResult = new DataTable();
+            DataTable revResult;
 
             string lastSchoolname;
 
@@ -517,8 +512,7 @@ namespace TotalControlLite.DataGateway
 
                     List<OutputStockItem> detailItems = new List<OutputStockItem>();
                     string sqlSelect = string.Format("SELECT StockID, Price, VariablePrice FROM teaOfflineTransactionDetail WHERE OfflineTransactionID = {0}", item.OfflineTransactionID);
-                    DataTable detailtable = new DataTable();
-                    detailtable = SQLLiteDB.Execute(sqlSelect);
+                    DataTable detailtable = SQLLiteDB.Execute(sqlSelect);
 
                     foreach (DataRow detailRow in detailtable.Rows)
                     {
