@@ -69,7 +69,6 @@ namespace TotalControlLite.DataGateway
 		{
 			SetShortTimeout();
 			POSLoginResult results;
-			results = new POSLoginResult();
 
 			results = OOCProxy.POSLogin(Username, Password, UserPinNumber);
 			return results;
@@ -84,7 +83,6 @@ namespace TotalControlLite.DataGateway
 			// the 20-second timeout stays until another method sets its own.
 			SetLongTimeout();
 			GetPOSMenuItemsResult results;
-			results = new GetPOSMenuItemsResult();
 
 			results = OOCProxy.GetPOSMenuItems(AuthToken, SchoolID);
 			SetShortTimeout();
@@ -99,7 +97,6 @@ namespace TotalControlLite.DataGateway
 		{
 			SetLongTimeout();
 			GetPOSMenuItemsResultWithBarcode results;
-			results = new GetPOSMenuItemsResultWithBarcode();
 
 			results = OOCProxy.GetPOSMenuItemsWithBarcode(AuthToken, SchoolID);
 			SetShortTimeout();
@@ -115,7 +112,6 @@ namespace TotalControlLite.DataGateway
 		{
 			SetLongTimeout();
 			AddOfflinePOSTransactionsResult results;
-			results = new AddOfflinePOSTransactionsResult();
 
 			results = OOCProxy.AddOfflinePOSTransactionsV2(AuthToken, SchoolID, Transaction, OperatorID, LocationID, POSUniqueID);
 			SetShortTimeout();

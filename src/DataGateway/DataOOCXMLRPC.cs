@@ -126,7 +126,7 @@ namespace TotalControlLite.DataGateway
         {
             this.SetLongTimeout();
 
-            AddOfflinePOSTransactionsResult result = new AddOfflinePOSTransactionsResult();
+            AddOfflinePOSTransactionsResult result;
 
             // This call has no try/catch. A failure reaches the caller as an exception, and the
             // timeout stays at 20 s until the next call sets its own.

@@ -37,7 +37,7 @@ namespace TotalControlLite.DataGateway
 
         public POSLoginResult POSLogin(string Username, string Password, string UserPinNumber)
         {
-            POSLoginResult result = new POSLoginResult();
+            POSLoginResult result;
 
             result = TotalControlProxy.POSLogin(Username, Password, UserPinNumber);
 
@@ -47,7 +47,7 @@ namespace TotalControlLite.DataGateway
 
         public GetPOSMenuItemsResult GetPOSMenuItems(string AuthToken, int SchoolID)
         {
-            GetPOSMenuItemsResult result = new GetPOSMenuItemsResult();
+            GetPOSMenuItemsResult result;
 
             result = this.TotalControlProxy.GetPOSMenuItems(AuthToken, SchoolID);
 
@@ -56,7 +56,7 @@ namespace TotalControlLite.DataGateway
 
         public GetPOSMenuItemsResultWithBarcode GetPOSMenuItemsWithBarcode(string AuthToken, int SchoolID)
         {
-            GetPOSMenuItemsResultWithBarcode result = new GetPOSMenuItemsResultWithBarcode();
+            GetPOSMenuItemsResultWithBarcode result;
 
             result = this.TotalControlProxy.GetPOSMenuItemsWithBarcode(AuthToken, SchoolID);
 
@@ -73,7 +73,7 @@ namespace TotalControlLite.DataGateway
 
         public GetStudentDetailsResult GetStudentDetails(string AuthToken, int SchoolID, string CardNumber)
         {
-            GetStudentDetailsResult result = new GetStudentDetailsResult();
+            GetStudentDetailsResult result;
 
             result = this.TotalControlProxy.GetStudentDetails(AuthToken, SchoolID, CardNumber);
 
@@ -82,7 +82,7 @@ namespace TotalControlLite.DataGateway
 
         public AddPOSTransactionResult AddPOSTransaction(string AuthToken, int SchoolID, int TransactionType, string StudentCardNo, double CashAmount, double CardAmount, OutputStockItem[] StockItems, string OperatorID = "", string LocationID = "", string POSUniqueID = "")
         {
-            AddPOSTransactionResult result = new AddPOSTransactionResult();
+            AddPOSTransactionResult result;
 
             // Uses the older call, so OperatorID, LocationID and POSUniqueID are accepted but not
             // sent.
@@ -93,7 +93,7 @@ namespace TotalControlLite.DataGateway
 
         public RefundLastPOSTransactionResult RefundLastPOSTransaction(string AuthToken, int SchoolID, int TransactionID)
         {
-            RefundLastPOSTransactionResult result = new RefundLastPOSTransactionResult();
+            RefundLastPOSTransactionResult result;
 
             result = this.TotalControlProxy.RefundLastPOSTransaction(AuthToken, SchoolID, TransactionID);
 
