@@ -1,5 +1,3 @@
-using TotalControlLite.Helpers;
-
 namespace TotalControlLite.ViewModel
 {
     /// <summary>
